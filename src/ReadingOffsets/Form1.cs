@@ -59,7 +59,6 @@ namespace ReadingOffsets
             openFileDialog.Filter = "vol (*.vol)|*.vol"; //---Filter only displaying *.vol files
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
                    {
-                    MyGlobals.VolFilepath = openFileDialog.FileName;
                     filePath = openFileDialog.FileName;
 
                     BinaryReader reader = new BinaryReader(File.Open(filePath, FileMode.Open));
@@ -73,7 +72,6 @@ namespace ReadingOffsets
                                     {
                                         if (bytes.Length > i && bytes[i] == MyGlobals.magicnumber[i])
                                             {
-                                                 this.Text = openFileDialog.SafeFileName;
                                               }
                                               else {
                                                        MessageBox.Show("This is not a valid .vol-archive (RTDP)");
@@ -81,6 +79,8 @@ namespace ReadingOffsets
                                                        return;
                                                    }
                                        }
+                    MyGlobals.VolFilepath = openFileDialog.FileName;
+                    this.Text = openFileDialog.SafeFileName;
 
                     //----------Begin of read of header------------
                     MyGlobals.EndOfHeader = reader.ReadBytes(4); 
