@@ -184,7 +184,7 @@ namespace ReadingOffsets
 
 
            
-            string filename = Encoding.ASCII.GetString(MyGlobals.VolFileInfos[FileTree.SelectedNode.Index]).Remove(32);
+            string filename = Encoding.ASCII.GetString(MyGlobals.VolFileInfos[FileTree.SelectedNode.Index]).Remove(32).Trim((char)0);
 
            
            //-----------------Save dialog to ask to save the extracted file------

@@ -79,5 +79,22 @@ namespace ARFX.Tests
                 Assert.Equal(2, Directory.GetFiles(folder).Length);
             }
         }
+
+        [Fact]
+        public void ExtractFileOffersThePlainNameAndWritesDecodedBytes()
+        {
+            using (var h = new Harness())
+            {
+                h.Open(h.Write("three.vol", Harness.Archive(Harness.Three())));
+                h.Tree.SelectedNode = h.Tree.Nodes[0].Nodes[1];
+                string target = Path.Combine(h.Dir, "saved.txt");
+
+                h.Press(h.Item("extract file").PerformClick, h.FileName(target), h.Ok());
+
+                Assert.Equal("beta.txt", h.Offered);
+                Assert.Equal(new[] { "Extraction finished." }, h.Messages);
+                Assert.Equal(Harness.Three()[1].Value, File.ReadAllBytes(target));
+            }
+        }
     }
 }
