@@ -141,6 +141,8 @@ namespace ReadingOffsets
 
         private void ContextMenuTreeView_Opening(object sender, CancelEventArgs e)
                                     {
+                    //Select the node under the pointer first: under Mono, Opening runs before FileTree_NodeMouseClick.
+                            FileTree.SelectedNode = FileTree.GetNodeAt(FileTree.PointToClient(Cursor.Position)) ?? FileTree.SelectedNode;
 
                     //Disable Menu strip Item when we don't select any node.
                             if (FileTree.TopNode == null)

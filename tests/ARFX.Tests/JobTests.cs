@@ -96,5 +96,25 @@ namespace ARFX.Tests
                 Assert.Equal(Harness.Three()[1].Value, File.ReadAllBytes(target));
             }
         }
+
+        [Fact]
+        public void TreeMenuIsEnabledOnlyForTheFileUnderThePointer()
+        {
+            using (var h = new Harness())
+            {
+                h.OpenMenu(null);
+                Assert.False(h.Item("extract file").Enabled || h.Item("insert file").Enabled);
+
+                h.Open(h.Write("three.vol", Harness.Archive(Harness.Three())));
+                TreeNode archive = h.Tree.Nodes[0];
+                h.Tree.SelectedNode = archive;
+                h.OpenMenu(archive.Nodes[2]);
+                Assert.Same(archive.Nodes[2], h.Tree.SelectedNode);
+                Assert.True(h.Item("extract file").Enabled && h.Item("insert file").Enabled);
+
+                h.OpenMenu(archive);
+                Assert.False(h.Item("extract file").Enabled || h.Item("insert file").Enabled);
+            }
+        }
     }
 }
