@@ -500,6 +500,13 @@ namespace ReadingOffsets
                                                            FileInfo impfile = new FileInfo(MyGlobals.VolFilepath + ".imp");
                                                            impfile.MoveTo(MyGlobals.VolFilepath);
 
+                                                           //----Take the new filesize and fileinfos from the new header-----
+                                                           MyGlobals.VolFilesize = newvolsizebytes;
+                                                           for (int i = 0; i < MyGlobals.VolFileInfos.Length; i++)
+                                                              {Array.Copy(newheader, 32 + 40 * i, MyGlobals.VolFileInfos[i], 0, 40);
+                                                              }
+                                                           FileTree_AfterSelect(sender, null); //----Show the new file-infos
+
                                                            MessageBox.Show("File inserted.");
                                                 }
                                                 else //---------Inserting with same filesize-----------------
