@@ -12,6 +12,7 @@ namespace ARFX.Tests
         {
             using (var h = new Harness())
             {
+                Assert.False(h.Control<Button>("ExtractAll").Enabled);
                 h.Open(h.Write("three.vol", Harness.Archive(Harness.Three())));
 
                 Assert.Equal("three.vol", h.Form.Text);
