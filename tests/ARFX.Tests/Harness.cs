@@ -15,7 +15,8 @@ namespace ARFX.Tests
     public sealed class Harness : IDisposable
     {
         public const byte Key = 0x5A;
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "arfx-" + Guid.NewGuid().ToString("N"));
+        // Under the home folder, which Mono's folder dialog always lists as "Personal"
+        public readonly string Dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "arfx-test-" + Guid.NewGuid().ToString("N"));
         public readonly Form1 Form = new Form1();
         public readonly List<string> Messages = new List<string>();
         public string Offered;
@@ -116,7 +117,7 @@ namespace ARFX.Tests
                 TreeNode node;
                 do
                 {
-                    node = level.Cast<TreeNode>().First(n => RealPath(n) == "MyComputer://" || path == RealPath(n) || path.StartsWith(RealPath(n).TrimEnd('/') + "/"));
+                    node = level.Cast<TreeNode>().First(n => path == RealPath(n) || path.StartsWith(RealPath(n).TrimEnd('/') + "/"));
                     node.Expand();
                     level = node.Nodes;
                 }
