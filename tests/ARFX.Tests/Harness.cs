@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using ReadingOffsets;
@@ -131,7 +132,7 @@ namespace ARFX.Tests
         {
             return f =>
             {
-                Messages.Add((string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(f));
+                Messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
                 Accept(f);
             };
         }
@@ -175,6 +176,13 @@ namespace ARFX.Tests
         public void Press(string button, params Action<Form>[] dialogs)
         {
             Press(Control<Button>(button).PerformClick, dialogs);
+        }
+
+        public string ExtractAll()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Dir, "out")).FullName;
+            Press("ExtractAll", Folder(folder), Ok());
+            return folder;
         }
 
         public void Open(string path)

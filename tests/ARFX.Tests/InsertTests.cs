@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -32,7 +33,7 @@ namespace ARFX.Tests
                 var files = Harness.Three();
                 string archive = h.Write("three.vol", Harness.Archive(files));
                 h.Open(archive);
-                files[index] = new System.Collections.Generic.KeyValuePair<string, byte[]>(files[index].Key, Content(length, 'a'));
+                files[index] = new KeyValuePair<string, byte[]>(files[index].Key, Content(length, 'a'));
 
                 Insert(h, index, files[index].Value);
 
@@ -50,16 +51,15 @@ namespace ARFX.Tests
                 var files = Harness.Three();
                 string archive = h.Write("three.vol", Harness.Archive(files));
                 h.Open(archive);
-                files[1] = new System.Collections.Generic.KeyValuePair<string, byte[]>("beta.txt", Content(30, 'a'));
+                files[1] = new KeyValuePair<string, byte[]>("beta.txt", Content(30, 'a'));
                 Insert(h, 1, files[1].Value);
                 Assert.Contains("Filesize: 30 bytes", h.Control<System.Windows.Forms.TextBox>("TextExfileinfoBox").Text);
 
-                string folder = Directory.CreateDirectory(Path.Combine(h.Dir, "out")).FullName;
-                h.Press("ExtractAll", h.Folder(folder), h.Ok());
+                string folder = h.ExtractAll();
                 foreach (var f in files)
                     Assert.Equal(f.Value, File.ReadAllBytes(Path.Combine(folder, f.Key)));
 
-                files[2] = new System.Collections.Generic.KeyValuePair<string, byte[]>("gamma.bin", Content(7, 'A'));
+                files[2] = new KeyValuePair<string, byte[]>("gamma.bin", Content(7, 'A'));
                 Insert(h, 2, files[2].Value);
                 Assert.Equal(Harness.Archive(files), File.ReadAllBytes(archive));
             }

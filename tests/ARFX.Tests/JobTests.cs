@@ -39,8 +39,7 @@ namespace ARFX.Tests
                 Assert.Equal("three.vol", h.Form.Text);
                 Assert.Equal(log, h.Control<TextBox>("TextLogBox").Text);
                 Assert.Equal(3, h.Tree.Nodes[0].Nodes.Count);
-                string folder = Directory.CreateDirectory(Path.Combine(h.Dir, "out")).FullName;
-                h.Press("ExtractAll", h.Folder(folder), h.Ok());
+                string folder = h.ExtractAll();
                 foreach (var f in Harness.Three())
                     Assert.Equal(f.Value, File.ReadAllBytes(Path.Combine(folder, f.Key)));
             }
@@ -69,9 +68,8 @@ namespace ARFX.Tests
             {
                 var files = new[] { Harness.Entry("alpha.txt", "hello alpha"), Harness.Entry("../outside.txt", "escaped"), Harness.Entry("gamma.bin", "\u0000\u0001\u007f") };
                 h.Open(h.Write("three.vol", Harness.Archive(files)));
-                string folder = Directory.CreateDirectory(Path.Combine(h.Dir, "out")).FullName;
 
-                h.Press("ExtractAll", h.Folder(folder), h.Ok());
+                string folder = h.ExtractAll();
 
                 Assert.Equal(new[] { "Files extracted." }, h.Messages);
                 Assert.Equal(files[0].Value, File.ReadAllBytes(Path.Combine(folder, "alpha.txt")));
