@@ -62,6 +62,7 @@ namespace ReadingOffsets
                     filePath = openFileDialog.FileName;
 
                     BinaryReader reader = new BinaryReader(File.Open(filePath, FileMode.Open));
+                    try {
 
                 //----Closing file if bytearray is not "RTDP"
 
@@ -132,6 +133,7 @@ namespace ReadingOffsets
 
                     FileTree.EndUpdate();
                     ExtractAll.Enabled = true;
+                    } finally { reader.Close(); } //----Release the archive also when reading it fails
                      }
                 }
 
