@@ -27,6 +27,8 @@ namespace ARFX.Tests
         public Harness()
         {
             Directory.CreateDirectory(Dir);
+            // Mono's file dialogs start in the Desktop folder and refuse a typed path while it is missing
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             Form.Show();
             Application.DoEvents();
         }
