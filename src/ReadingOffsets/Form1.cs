@@ -44,8 +44,7 @@ namespace ReadingOffsets
             byte[] _32bits = new byte[4];
             Array.Copy(array, _32bits, 4);
             Array.Reverse(_32bits);
-            Int32 _32Int = BitConverter.ToInt32(_32bits, 0);
-            return _32Int;
+            return BitConverter.ToInt32(_32bits, 0);
         }
 //------------------------------------------Opening .vol file------------------
         private void OpenVolButton_Click(object sender, EventArgs e)
@@ -213,7 +212,7 @@ namespace ReadingOffsets
                                     Offset = BitConverter.GetBytes(absoffset);
                                     System.Array.Reverse(Offset);
 
-                                    byte[] extrbytes = new byte[longBytearrayToInterger(Filesizebytes)];
+                                    byte[] extrbytes;
                                             using (var reader = new BinaryReader(File.Open(MyGlobals.VolFilepath, FileMode.Open)))       
                                                         {
                                                              reader.BaseStream.Seek(longBytearrayToInterger(Offset), SeekOrigin.Begin);
@@ -289,7 +288,7 @@ namespace ReadingOffsets
                                                                     Array.Copy(MyGlobals.EndOfHeader,0, newheader, 4, 4);
                                                                     Array.Copy(MyGlobals.NumberOfFiles,0, newheader, 8, 4);
 
-                                                                    byte[] newvolsizebytes = new byte[4];
+                                                                    byte[] newvolsizebytes;
 
                                                                  if (newfilesize < longBytearrayToInterger(curfilesize))
                                                                         {
@@ -329,8 +328,7 @@ namespace ReadingOffsets
                                                                                        {
                                                                                            Array.Copy(MyGlobals.VolFileInfos[FileTree.SelectedNode.Index],0, newheader, offcounter,32);
                                                                                            offcounter += 32;
-                                                                                                byte[] newfilesizebytes = new byte[4];
-                                                                                                newfilesizebytes = System.BitConverter.GetBytes(newfilesize);
+                                                                                                byte[] newfilesizebytes = BitConverter.GetBytes(newfilesize);
                                                                                                 System.Array.Reverse(newfilesizebytes);
                                                                                                 Array.Copy(newfilesizebytes,0, newheader, offcounter,4);
                                                                                                 offcounter += 4;
@@ -344,7 +342,7 @@ namespace ReadingOffsets
                                                                                            Array.Copy(MyGlobals.VolFileInfos[i],32, newheader, offcounter,4);
                                                                                            offcounter += 4;
 
-                                                                                            byte[] newoffsetbytes2 = new byte[4];
+                                                                                            byte[] newoffsetbytes2;
                                                                                             byte[] tempoffsetbytes2 = new byte[4];
                                                                                             Array.Copy(MyGlobals.VolFileInfos[i],36, tempoffsetbytes2, 0, 4);
                                                                                             if (newfilesize < longBytearrayToInterger(curfilesize))
@@ -547,9 +545,7 @@ namespace ReadingOffsets
                           byte[] filename = new byte[32];
                           
                               Array.Copy(MyGlobals.VolFileInfos[i],0,  filename, 0, 32);
-                              string filenamestring = Encoding.ASCII.GetString(filename);
-                              string orig = filenamestring;
-                              filenamestring = orig.Trim((char)0);
+                              string filenamestring = Encoding.ASCII.GetString(filename).Trim((char)0);
 
                               string targetpath = Path.GetFullPath(Path.Combine(basefolder, filenamestring));
                               if (!targetpath.StartsWith(basefolder, StringComparison.OrdinalIgnoreCase))
@@ -569,7 +565,7 @@ namespace ReadingOffsets
                                 Offset = BitConverter.GetBytes(absoffset);
                             System.Array.Reverse(Offset);
 
-                            byte[] extrbytes = new byte[longBytearrayToInterger(Filesizebytes)];
+                            byte[] extrbytes;
                                 using (var reader = new BinaryReader(File.Open(MyGlobals.VolFilepath, FileMode.Open)))    
                                     {
                                         
