@@ -209,13 +209,10 @@ namespace ReadingOffsets
 
                                     int absoffset = (longBytearrayToInterger(Offset) + longBytearrayToInterger(MyGlobals.EndOfHeader));
 
-                                    Offset = BitConverter.GetBytes(absoffset);
-                                    System.Array.Reverse(Offset);
-
                                     byte[] extrbytes;
                                             using (var reader = new BinaryReader(File.Open(MyGlobals.VolFilepath, FileMode.Open)))       
                                                         {
-                                                             reader.BaseStream.Seek(longBytearrayToInterger(Offset), SeekOrigin.Begin);
+                                                             reader.BaseStream.Seek(absoffset, SeekOrigin.Begin);
                                                              extrbytes = reader.ReadBytes(longBytearrayToInterger(Filesizebytes));
                                                                     for (int i = 0; i < extrbytes.Length; i++)
                                                                             {
@@ -418,17 +415,14 @@ namespace ReadingOffsets
                                                                                     //----Reading and writing old section after inserted file----------
                                                                                         byte[] tempoffsetbytes = new byte[4];
                                                                                         byte[] tempsizebytes = new byte[4];
-                                                                                        byte[] absoffsetbytes = new byte[4];
                                                                                         Array.Copy(MyGlobals.VolFileInfos[FileTree.SelectedNode.Index], 36, tempoffsetbytes, 0, 4);
                                                                                         Array.Copy(MyGlobals.VolFileInfos[FileTree.SelectedNode.Index], 32, tempsizebytes, 0, 4);
-                                                                                        int t = longBytearrayToInterger(tempoffsetbytes) + longBytearrayToInterger(MyGlobals.EndOfHeader) +longBytearrayToInterger(tempsizebytes);
-                                                                                    absoffsetbytes = BitConverter.GetBytes(t);
-                                                                                        Array.Reverse(absoffsetbytes);
-                                                                                        int rdiff = longBytearrayToInterger(MyGlobals.VolFilesize) - longBytearrayToInterger(absoffsetbytes);
+                                                                                        int absoffset = longBytearrayToInterger(tempoffsetbytes) + longBytearrayToInterger(MyGlobals.EndOfHeader) +longBytearrayToInterger(tempsizebytes);
+                                                                                        int rdiff = longBytearrayToInterger(MyGlobals.VolFilesize) - absoffset;
                                                                                             if (rdiff > 0)
                                                                                                 {
                                                                                                         byte[] restofvol = new byte[rdiff];
-                                                                                                        volbyte.Seek(longBytearrayToInterger(absoffsetbytes), SeekOrigin.Begin);
+                                                                                                        volbyte.Seek(absoffset, SeekOrigin.Begin);
                                                                                                         volbyte.Read(restofvol, 0, restofvol.Length);
                                                                                                         volbyte.Flush();
                                                                                                         volbyte.Close();
@@ -461,19 +455,16 @@ namespace ReadingOffsets
                                                                                     
                                                                                    byte[] tempoffsetbytes = new byte[4];
                                                                                    byte[] tempsizebytes = new byte[4];
-                                                                                   byte[] absoffsetbytes = new byte[4];
                                                                                  
 
                                                                                     Array.Copy(MyGlobals.VolFileInfos[FileTree.SelectedNode.Index], 36, tempoffsetbytes, 0, 4);
                                                                                     Array.Copy(MyGlobals.VolFileInfos[FileTree.SelectedNode.Index], 32, tempsizebytes, 0, 4);
-                                                                                    int t = longBytearrayToInterger(tempoffsetbytes) + longBytearrayToInterger(MyGlobals.EndOfHeader) +longBytearrayToInterger(tempsizebytes);
-                                                                                    absoffsetbytes = BitConverter.GetBytes(t);
-                                                                                        Array.Reverse(absoffsetbytes);
-                                                                                        int rdiff = longBytearrayToInterger(MyGlobals.VolFilesize) - longBytearrayToInterger(absoffsetbytes);
+                                                                                    int absoffset = longBytearrayToInterger(tempoffsetbytes) + longBytearrayToInterger(MyGlobals.EndOfHeader) +longBytearrayToInterger(tempsizebytes);
+                                                                                        int rdiff = longBytearrayToInterger(MyGlobals.VolFilesize) - absoffset;
                                                                                             if (rdiff > 0)
                                                                                                 {
                                                                                                         byte[] restofvol = new byte[rdiff];
-                                                                                                        volbyte.Seek(longBytearrayToInterger(absoffsetbytes), SeekOrigin.Begin);
+                                                                                                        volbyte.Seek(absoffset, SeekOrigin.Begin);
                                                                                                         volbyte.Read(restofvol, 0, restofvol.Length);
                                                                                                         volbyte.Flush();
                                                                                                         volbyte.Close();
@@ -514,8 +505,6 @@ namespace ReadingOffsets
                                                         byte[] offsetbytes = new byte[4];
                                                         Array.Copy(MyGlobals.VolFileInfos[FileTree.SelectedNode.Index], 36, offsetbytes, 0, 4);
                                                         int offset = longBytearrayToInterger(offsetbytes) + longBytearrayToInterger(MyGlobals.EndOfHeader);
-                                                        offsetbytes = BitConverter.GetBytes(offset);
-                                                        Array.Reverse(offsetbytes);
 
                                                         FileStream newfilebytes = new FileStream(MyGlobals.VolFilepath, FileMode.Open, FileAccess.Write);
                                                     
@@ -562,14 +551,11 @@ namespace ReadingOffsets
 
                              int absoffset = (longBytearrayToInterger(Offset) +longBytearrayToInterger(MyGlobals.EndOfHeader));
 
-                                Offset = BitConverter.GetBytes(absoffset);
-                            System.Array.Reverse(Offset);
-
                             byte[] extrbytes;
                                 using (var reader = new BinaryReader(File.Open(MyGlobals.VolFilepath, FileMode.Open)))    
                                     {
                                         
-                                        reader.BaseStream.Seek(longBytearrayToInterger(Offset), SeekOrigin.Begin);
+                                        reader.BaseStream.Seek(absoffset, SeekOrigin.Begin);
                                         extrbytes = reader.ReadBytes(longBytearrayToInterger(Filesizebytes));
                                      
                             for (int j = 0; j < extrbytes.Length; j++)
