@@ -68,7 +68,7 @@ namespace ReadingOffsets
                             bytes = reader.ReadBytes(4);
 
 
-                               for (int i = 0; i < 4; i++)
+                               for (int i = 0; i < MyGlobals.magicnumber.Length; i++)
                                     {
                                         if (bytes.Length > i && bytes[i] == MyGlobals.magicnumber[i])
                                             {
@@ -281,7 +281,7 @@ namespace ReadingOffsets
                                             if (newfilesize != longBytearrayToInterger(curfilesize))
                                                 {
                                                            byte[] newheader = new byte[longBytearrayToInterger(MyGlobals.EndOfHeader)];
-                                                            Array.Copy(MyGlobals.magicnumber,newheader, 4);
+                                                            Array.Copy(MyGlobals.magicnumber,newheader, MyGlobals.magicnumber.Length);
                                                                     Array.Copy(MyGlobals.EndOfHeader,0, newheader, 4, 4);
                                                                     Array.Copy(MyGlobals.NumberOfFiles,0, newheader, 8, 4);
 
