@@ -339,28 +339,28 @@ namespace ReadingOffsets
                                                                                            Array.Copy(MyGlobals.VolFileInfos[i],32, newheader, offcounter,4);
                                                                                            offcounter += 4;
 
-                                                                                            byte[] newoffsetbytes2;
-                                                                                            byte[] tempoffsetbytes2 = new byte[4];
-                                                                                            Array.Copy(MyGlobals.VolFileInfos[i],36, tempoffsetbytes2, 0, 4);
+                                                                                            byte[] newoffsetbytes;
+                                                                                            byte[] tempoffsetbytes = new byte[4];
+                                                                                            Array.Copy(MyGlobals.VolFileInfos[i],36, tempoffsetbytes, 0, 4);
                                                                                             if (newfilesize < longBytearrayToInterger(curfilesize))
                                                                                                 {
-                                                                                                        newoffsetbytes2 = BitConverter.GetBytes(longBytearrayToInterger(tempoffsetbytes2) - size_diff);
-                                                                                                        Array.Reverse(newoffsetbytes2);
-                                                                                                        if (longBytearrayToInterger(newoffsetbytes2) <= 0)
+                                                                                                        newoffsetbytes = BitConverter.GetBytes(longBytearrayToInterger(tempoffsetbytes) - size_diff);
+                                                                                                        Array.Reverse(newoffsetbytes);
+                                                                                                        if (longBytearrayToInterger(newoffsetbytes) <= 0)
                                                                                                         {
-                                                                                                            newoffsetbytes2[0] = 0;
-                                                                                                            newoffsetbytes2[1] = 0;
-                                                                                                            newoffsetbytes2[2] = 0;
-                                                                                                            newoffsetbytes2[3] = 0;
+                                                                                                            newoffsetbytes[0] = 0;
+                                                                                                            newoffsetbytes[1] = 0;
+                                                                                                            newoffsetbytes[2] = 0;
+                                                                                                            newoffsetbytes[3] = 0;
                                                                                                         }
-                                                                                                        Array.Copy(newoffsetbytes2,0, newheader, offcounter,4);
+                                                                                                        Array.Copy(newoffsetbytes,0, newheader, offcounter,4);
                                                                                                         offcounter += 4;
                                                                                                 }
                                                                                             else
                                                                                             {
-                                                                                                newoffsetbytes2 = BitConverter.GetBytes(longBytearrayToInterger(tempoffsetbytes2) + size_diff);
-                                                                                                Array.Reverse(newoffsetbytes2);
-                                                                                                Array.Copy(newoffsetbytes2,0, newheader, offcounter, 4);
+                                                                                                newoffsetbytes = BitConverter.GetBytes(longBytearrayToInterger(tempoffsetbytes) + size_diff);
+                                                                                                Array.Reverse(newoffsetbytes);
+                                                                                                Array.Copy(newoffsetbytes,0, newheader, offcounter, 4);
                                                                                                 offcounter += 4;
                                                                                             }
                                                                                        }
